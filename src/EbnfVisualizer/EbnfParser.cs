@@ -343,7 +343,7 @@ Zeichenkette = Zeichen { Zeichen } .";
 			if (!IsSymbol(symbol, EbnfSymbolType.Operator, "="))
 				throw new SyntaxException("'=' nach Regelbezeichner erwartet an Position: " + symbol.Position, symbol.Position);
 
-			// The expression stops at ".", "=", "|", ")", "]", "}" or end of input; the terminator
+			// The expression stops at ".", ";", "=", "|", ")", "]", "}" or end of input; the terminator
 			// is checked next, so a rule ended by the end of input fails here with "'.' oder ';'
 			// erwartet".
 			node.AppendChild(ParseEbnfExpression(tree));
@@ -401,10 +401,10 @@ Zeichenkette = Zeichen { Zeichen } .";
 
 			bool bloat = false;
 
-			// ";" is not in this stop list, so a rule ending in ";" makes ParseEbnfFactor read ";"
-			// as a factor and throw "Faktor erwartet" before ParseEbnfRule can accept it.
+			// Factors follow until a rule terminator ("." or ";"), "=", "|", a closing bracket or
+			// the end of input.
 			while (symbol.Value != "" &&
-				   symbol.Value != "." &&
+				   symbol.Value != "." && symbol.Value != ";" &&
 				   symbol.Value != "=" &&
 				   symbol.Value != "|" &&
 				   symbol.Value != ")" && symbol.Value != "]" && symbol.Value != "}")
