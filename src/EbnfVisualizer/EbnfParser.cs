@@ -303,9 +303,9 @@ Zeichenkette = Zeichen { Zeichen } .";
 
 			_currentSymbolIndex = 0;
 			
-			// Parsing stops quietly at the first token that is not an identifier, so trailing
-			// input that does not start a rule is ignored rather than reported.
-			while (_currentSymbolIndex < _symbols.Count && CurrentSymbol.Type == EbnfSymbolType.Identifier)
+			// Every token left over starts a rule, so one that is not an identifier is reported by
+			// ParseEbnfRule.
+			while (_currentSymbolIndex < _symbols.Count)
 			{
 				XmlElement rule = ParseEbnfRule(_syntaxTree);
 				envNode.AppendChild(rule);
@@ -612,6 +612,8 @@ Zeichenkette = Zeichen { Zeichen } .";
 				verticalOffset += 20 + childs[i].Height; // 20 = vertical margin einzelner Childs
 			}
 
+			foreach (Image child in childs) child.Dispose();
+
 			DrawRoundRect(gfx, 	0, 0, imageWidth-1, imageHeight-1, 5, penTitle);	  // surrounding rectangle
 			
 			gfx.Dispose();
@@ -662,6 +664,7 @@ Zeichenkette = Zeichen { Zeichen } .";
 				offset += childs[i].Width + EbnfParser.Unit;
 			}
 
+			foreach (Image child in childs) child.Dispose();
 			gfx.Dispose();
 			
 			// return complete term as bitmap
@@ -756,6 +759,8 @@ Zeichenkette = Zeichen { Zeichen } .";
 				offset += childs[i].Height + EbnfParser.Unit;
 			}
 
+			foreach (Image child in childs) child.Dispose();
+
 			// Vertical rails on both sides join the entry of the first alternative to the entry of
 			// the last.
 			gfx.DrawLine(Pens.Black,  EbnfParser.Unit, EbnfParser.Unit,  EbnfParser.Unit,          border);
@@ -787,6 +792,7 @@ Zeichenkette = Zeichen { Zeichen } .";
 			// The body sits 20 pixels lower, so its entry line is at y = 30, while the straight
 			// bypass runs at y = Unit.
 			gfx.DrawImage(child, new Point(30, 20));
+			child.Dispose();
 
 			gfx.DrawLine(Pens.Black,  0, Unit,  width, Unit);
 			// The bypass arrow in the middle points the outer direction: an Option can be skipped
@@ -900,9 +906,9 @@ Zeichenkette = Zeichen { Zeichen } .";
 		public string Title
 		{
 			get {return _title;}
-			// Setting the title redraws the current view, but the image that comes back is thrown
-			// away; the caller has to fetch the image again to see the new caption.
-			set {_title = value; ShowAsAvailable();}
+			// Setting the title redraws the current view, but the image that comes back is freed
+			// unseen; the caller has to fetch the image again to see the new caption.
+			set {_title = value; ShowAsAvailable().Dispose();}
 		}
 		private string _title;
 

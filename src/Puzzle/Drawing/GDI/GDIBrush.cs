@@ -14,6 +14,8 @@ namespace Puzzle.Drawing.GDI
 		
 		protected bool mSystemBrush;
 
+		protected IntPtr mPatternBitmap;
+
 		public GDIBrush(Color color)
 		{
 			hBrush = NativeMethods.CreateSolidBrush(NativeMethods.ColorToInt(color));
@@ -23,7 +25,8 @@ namespace Puzzle.Drawing.GDI
 
 		public GDIBrush(Bitmap pattern)
 		{
-			hBrush = NativeMethods.CreatePatternBrush(pattern.GetHbitmap());
+			mPatternBitmap = pattern.GetHbitmap();
+			hBrush = NativeMethods.CreatePatternBrush(mPatternBitmap);
 
 			Create();
 		}
@@ -60,6 +63,13 @@ namespace Puzzle.Drawing.GDI
 			if((mSystemBrush == false) && (hBrush != (IntPtr)0))
 			{
 				NativeMethods.DeleteObject(hBrush);
+			}
+
+			// The bitmap made for a pattern brush is freed after the brush.
+			if(mPatternBitmap != (IntPtr)0)
+			{
+				NativeMethods.DeleteObject(mPatternBitmap);
+				mPatternBitmap = (IntPtr)0;
 			}
 
 			base.Destroy ();
