@@ -563,14 +563,14 @@ Zeichenkette = Zeichen { Zeichen } .";
 				++childIndex;
 			}
 
-			// Ermittlung der Bezeichnerbreite(height), der Breite(length) und der Höhe des gesamten Images
-			int height = 0;
+			// Ermittlung der Bezeichnerbreite(identifierWidth), der Breite(length) und der Höhe des gesamten Images
+			int identifierWidth = 0;
 			int length = 0;
 			int imageHeight = 50;
 			
 			for (int i=0;  i<childs.Length;  ++i)
 			{
-				height  = Math.Max(height, TextRenderer.MeasureText(identifiers[i], DefaultFont).Width);
+				identifierWidth  = Math.Max(identifierWidth, TextRenderer.MeasureText(identifiers[i], DefaultFont).Width);
 				length  = Math.Max(length, childs[i].Width);
 				// Each rule takes its own height plus a 20 pixel gap; the base of 50 leaves room
 				// for the caption band and margins.
@@ -582,9 +582,9 @@ Zeichenkette = Zeichen { Zeichen } .";
 			if (String.IsNullOrEmpty(caption)) imageHeight -= 20;
 
 			Size captionSize = TextRenderer.MeasureText(caption, DefaultFont);
-			// Here height holds the widest rule name; the image is as wide as name + diagram + 30,
-			// or the caption + 20 if that is wider.
-			int imageWidth = Math.Max(length + height + 30, captionSize.Width + 20);
+			// The image is as wide as the widest rule name + diagram + 30, or the caption + 20 if
+			// that is wider.
+			int imageWidth = Math.Max(length + identifierWidth + 30, captionSize.Width + 20);
 			
 			Bitmap image = new Bitmap(imageWidth, imageHeight);
 			Graphics gfx = CreateGraphics(image);
@@ -604,9 +604,9 @@ Zeichenkette = Zeichen { Zeichen } .";
 				gfx.DrawString(identifiers[i], DefaultFont, Brushes.Red, 10, (verticalOffset - EbnfParser.Unit) + (EbnfParser.Unit - captionSize.Height)/2);
 				// Every diagram has its entry line at y = Unit, so the lead-in line and end mark
 				// are drawn at verticalOffset + Unit.
-				gfx.DrawImage(childs[i], height + 20, verticalOffset);
-				gfx.DrawLine(Pens.Black, EbnfParser.Unit, verticalOffset + EbnfParser.Unit, height + 20, verticalOffset + EbnfParser.Unit);
-				gfx.DrawLine(Pens.Black, height + 20 + childs[i].Width - 1, verticalOffset + EbnfParser.Unit, imageWidth - EbnfParser.Unit, verticalOffset + EbnfParser.Unit);
+				gfx.DrawImage(childs[i], identifierWidth + 20, verticalOffset);
+				gfx.DrawLine(Pens.Black, EbnfParser.Unit, verticalOffset + EbnfParser.Unit, identifierWidth + 20, verticalOffset + EbnfParser.Unit);
+				gfx.DrawLine(Pens.Black, identifierWidth + 20 + childs[i].Width - 1, verticalOffset + EbnfParser.Unit, imageWidth - EbnfParser.Unit, verticalOffset + EbnfParser.Unit);
 				gfx.DrawLine(Pens.Black, imageWidth - EbnfParser.Unit, verticalOffset + EbnfParser.Unit/2, imageWidth - EbnfParser.Unit, verticalOffset + EbnfParser.Unit + EbnfParser.Unit/2);
 				
 				verticalOffset += 20 + childs[i].Height; // 20 = vertical margin einzelner Childs
@@ -684,25 +684,25 @@ Zeichenkette = Zeichen { Zeichen } .";
 
 			float width  = textSize.Width  + 40;
 			float height = textSize.Height +  0;
-			float offset = 20;
+			float boxHeight = 20;
 
-			// The bitmap is always 20 pixels high (offset), not the text height; for text 30
+			// The bitmap is always 20 pixels high (boxHeight), not the text height; for text 30
 			// pixels wide the box is 70 x 20, with 10 pixel lead-in and lead-out on each side.
-			Bitmap bitmap = new Bitmap((int)width, (int)offset);
+			Bitmap bitmap = new Bitmap((int)width, (int)boxHeight);
 			Graphics gfx  = CreateGraphics(bitmap);
 
 			if (node.Name != "Terminal")	// Identifier & Rule
 			{
-				gfx.DrawRectangle(Pens.Black, 10, 0, width-20-1, offset-1);
-				gfx.DrawString(value, DefaultFont, Brushes.Red, 20, (offset - height)/2);
+				gfx.DrawRectangle(Pens.Black, 10, 0, width-20-1, boxHeight-1);
+				gfx.DrawString(value, DefaultFont, Brushes.Red, 20, (boxHeight - height)/2);
 			}
 			else						// Terminality (rounded surroundig rectangle)
 			{
 				// A terminal "..." is drawn as plain black text with no frame.
 				if (value != "...")
-					DrawRoundRect(gfx, 10, 0, width-10-1, offset-1, 5, Pens.Black);
+					DrawRoundRect(gfx, 10, 0, width-10-1, boxHeight-1, 5, Pens.Black);
 
-				gfx.DrawString(value, DefaultFont, value != "..." ? Brushes.Blue : Brushes.Black, 20, (offset - height)/2);
+				gfx.DrawString(value, DefaultFont, value != "..." ? Brushes.Blue : Brushes.Black, 20, (boxHeight - height)/2);
 			}
 
 			gfx.DrawLine(Pens.Black,  0, Unit,  Unit, Unit);
