@@ -171,8 +171,7 @@ Zeichenkette = Zeichen { Zeichen } .";
 		catch (EbnfException ex)
 		{	// store error and show default grammar instead
 			Error = ex;   // store error for later titlebar
-			input = DefaultString;
-			LexicalAnalysis(input);
+			LexicalAnalysis(DefaultString);
 			SyntaxAnalysis();
 			
 			// return always image of root node
@@ -680,10 +679,10 @@ Zeichenkette = Zeichen { Zeichen } .";
 		{
 			string value = node.GetAttribute("value");
 			
-			SizeF textSize = (SizeF)TextRenderer.MeasureText(value, DefaultFont);
+			SizeF textSize = TextRenderer.MeasureText(value, DefaultFont);
 
 			float width  = textSize.Width  + 40;
-			float height = textSize.Height +  0;
+			float height = textSize.Height;
 			float boxHeight = 20;
 
 			// The bitmap is always 20 pixels high (boxHeight), not the text height; for text 30
@@ -706,7 +705,7 @@ Zeichenkette = Zeichen { Zeichen } .";
 			}
 
 			gfx.DrawLine(Pens.Black,  0, Unit,  Unit, Unit);
-			gfx.DrawLine(Pens.Black, width-10,  10, width+1, 10);
+			gfx.DrawLine(Pens.Black, width-Unit,  Unit, width+1, Unit);
 
 			gfx.Dispose();
 
