@@ -55,7 +55,7 @@ namespace Puzzle.Drawing.GDI
 			Create();
 		}
 
-		#region XObject Members
+		#region GDIObject Members
 		protected override void Destroy()
 		{
 			// Only brushes created here are deleted; system brushes and handles that are already

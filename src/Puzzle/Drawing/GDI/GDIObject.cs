@@ -7,7 +7,7 @@ namespace Puzzle.Drawing.GDI
 	/// </summary>
 	public abstract class GDIObject : IDisposable
 	{
-		#region XObject Members
+		#region GDIObject Members
 		/// <summary>
 		/// Called once the handle has been created.
 		/// </summary>
